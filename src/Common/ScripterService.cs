@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Quest.Schema.Common.Interfaces;
 using Quest.Schema.Common.Interfaces.Actions;
-using Quest.Schema.Common.Interfaces.Coding;
 using Quest.Schema.Common.Interfaces.Messaging;
 using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.Interfaces.Tree.Search.TreeLevels;

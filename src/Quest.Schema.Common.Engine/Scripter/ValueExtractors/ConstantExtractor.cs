@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using Quest.Schema.Common.Interfaces.Tree.Search;
-using Quest.Schema.Common.Scripter.Engine.Tokens.CSharpCode;
 using Quest.Schema.Common.Scripter.Interfaces;
 using Quest.Shared.Reflection;
 

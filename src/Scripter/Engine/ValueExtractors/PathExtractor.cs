@@ -1,7 +1,6 @@
 using System;
 
 using Quest.Schema.Common.Interfaces.Actions.Contents;
-using Quest.Schema.Common.Interfaces.Actions.Paths;
 using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.Scripter.Interfaces;
 

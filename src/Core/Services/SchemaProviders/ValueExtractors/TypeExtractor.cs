@@ -5,7 +5,6 @@ using Quest.Schema.Common.Interfaces.Scripting;
 using Quest.Schema.Common.Interfaces.Types;
 using Quest.Schema.Common.Interfaces.Types.Extension;
 using Quest.Schema.Common.Scripter.Interfaces;
-using Quest.Shared.Dictionary;
 
 namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
 {
