@@ -37,7 +37,7 @@ using Quest.Schema.Common.Scripter.Interfaces;
                         throw new Exception ("Invalid template format");
 
                 } else {
-                    sb.AppendLine(row.TrimEnd (c_trimmedChars));
+                    sb.Append(row.TrimEnd (c_trimmedChars)).Append("\r\n");
                 }
             }
 

@@ -1,4 +1,5 @@
 using System.IO;
+using Quest.Schema.Common.Interfaces.Actions;
 using Quest.Schema.Common.Scripter.Engine.TemplateExtractors;
 using Xunit;
 
@@ -16,6 +17,25 @@ namespace Quest.Schema.Common.Scripter.Tests
             var script = Platform.Generator(new FileTextExtractor(null, folder)).GenerateScript(action);
 
             Assert.Equal("DROP TABLE [dbo].[people]", script);
+        }
+
+        [Fact]
+        public void StoresLocationOfEachSubAction()
+        {
+            var id = new TestAction(2, "column", Platform.Content("dbo.people.id"));
+            var name = new TestAction(3, "column", Platform.Content("dbo.people.name"));
+            var table = new TestAction(1, "table", Platform.Content("dbo.people"), 1, id, name);
+            var storages = new StorageCollection(StorageInfos.Dictionary);
+            var templates = Platform.Templates("table", "T(#foreach action with delimiter=\", \" {<?>}#)", "column", "{path::name}");
+
+            var script = Platform.Generator(templates, null, storages).GenerateScript(table);
+
+            Assert.Equal("T(id, name)", script);
+            foreach (var (action, text) in new[] { (1, "T(id, name)"), (2, "id"), (3, "name") })
+            {
+                Assert.True(storages.TryGetContent(StorageInfos.ScriptLocations, action, out var location));
+                Assert.Equal(text, script.Substring(location.Offset, location.Length));
+            }
         }
     }
 }

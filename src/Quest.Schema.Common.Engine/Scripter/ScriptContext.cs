@@ -25,7 +25,7 @@ namespace Quest.Schema.Common.Scripter.Engine
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private readonly ScriptWriter m_writer;
 
-        private readonly SortedList<int, ScriptLocation> m_savedLocations;
+        private SortedList<int, ScriptLocation> m_savedLocations;
 
         private readonly ScripterOptions m_options;
         private readonly ScripterService m_service;
@@ -233,6 +233,7 @@ namespace Quest.Schema.Common.Scripter.Engine
         {
             ScriptContext result = new ScriptContext(m_generator, m_context.Container, m_compiledExtractor, m_nameResolver, writer ?? m_writer, m_options, m_service, linkDefinitions ? m_definitions : null);
             result.m_context = m_context.Clone();
+            result.m_savedLocations = m_savedLocations;
             if (!linkDefinitions)
                 foreach (var item in m_definitions)
                     result.Definitions.Add(item.Key, item.Value);

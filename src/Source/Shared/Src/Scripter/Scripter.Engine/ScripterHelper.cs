@@ -291,6 +291,11 @@ namespace Quest.Schema.Common.Scripter
                 return ((bool)value).ToString(CultureInfo.InvariantCulture).ToLower();
             }
 
+            if (value is int)
+            {
+                return ((int)value).ToString(CultureInfo.InvariantCulture);
+            }
+
             if (value is long)
             {
                 return ((long)value).ToString(CultureInfo.InvariantCulture);

@@ -76,6 +76,7 @@ namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
                 case "defaults":
                     m_option = Options.Defaults;
                     break;
+                case "commenttype":
                 case "comment_type":
                     m_option = Options.CommentType;
                     break;
