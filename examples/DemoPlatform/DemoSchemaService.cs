@@ -1,0 +1,16 @@
+using Quest.Schema.Common.Interfaces;
+using Quest.Shared.Data;
+
+namespace DemoPlatform
+{
+    /// <summary>
+    /// Schema service of the demo platform: quotes names with [ and ]
+    /// </summary>
+    sealed class DemoSchemaService : SchemaService
+    {
+        public override NameEscapeResolver GetNameEscapeResolver(Divisor divisor)
+        {
+            return new NameEscapeResolver("[", "]");
+        }
+    }
+}

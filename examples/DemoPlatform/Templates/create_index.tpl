@@ -1,0 +1,1 @@
+CREATE {prop::Clustered?CLUSTERED }INDEX ON {path::[owner].[name]} ({prop::Name})

@@ -1,0 +1,1 @@
+DROP {path::subtype==type::table.temporary?TEMPORARY }TABLE {path::[owner].[name]}
