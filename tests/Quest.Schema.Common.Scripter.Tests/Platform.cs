@@ -66,6 +66,11 @@ namespace Quest.Schema.Common.Scripter.Tests
         }
     }
 
+    sealed class TestSchemaService : SchemaService
+    {
+        public override NameEscapeResolver GetNameEscapeResolver(Divisor divisor) { return new NameEscapeResolver("\"", "\""); }
+    }
+
     sealed class TestAction : IModelAction
     {
         public TestAction(int id, string template, ActionContent content, int kind = 1, params IModelAction[] subActions)
@@ -87,13 +92,13 @@ namespace Quest.Schema.Common.Scripter.Tests
 
     static class Platform
     {
-        // A path "dbo.people" or "dbo.people.id" with its properties as name/value pairs.
+        // A path "dbo.people" or "dbo.people.id" ('#' before a name: temporary) with its properties as name/value pairs.
         public static DDLPropActionContent Content(string path, params object[] properties)
         {
             var names = path.Split('.');
             var levels = new SearchLevels<string>(1);
             for (int i = 0; i < names.Length; i++)
-                levels.Add(new SearchLevel<string>(names[i], i == 0 ? TestService.Owner : i == 1 ? TestService.Table : TestService.Column));
+                levels.Add(new SearchLevel<string>(names[i].TrimStart('#'), (i == 0 ? TestService.Owner : i == 1 ? TestService.Table : TestService.Column) | (names[i][0] == '#' ? TestService.Temporary : 0)));
             var values = new PropertyValues();
             for (int i = 0; i < properties.Length; i += 2)
                 values.Set(TestService.Property((string)properties[i]), properties[i + 1]);

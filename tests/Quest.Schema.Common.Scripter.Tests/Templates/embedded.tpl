@@ -1,0 +1,1 @@
+EMBEDDED {path::name}
