@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Quest.Schema.Common.Interfaces.Actions.Contents;
 using Quest.Schema.Common.Interfaces.Scripter;
@@ -21,7 +22,7 @@ namespace Quest.Schema.Common.Scripter.Tests
         public void EmitsTemplateWithVariableConditionAndNestedTemplate()
         {
             var context = new CSharpCodeContext();
-            var code = new Template("t", "{prop::Name}{prop::Nullable?NULL}<inner>\n##inner\n{path::[name]}", new TestService()).GetCSharpCode(context);
+            var code = new Template("t", "{prop::Name}{prop::Nullable?NULL}<inner>{path::[name]}{const::comment_type_none}\n##inner\n{path::[name]}", new TestService()).GetCSharpCode(context);
 
             Assert.Contains("internal static void @t(ScriptContext context)", code);
             Assert.Contains("TokenVariable.WriteValue(context, PropertyExtractor.GetValue(context, ObjProperty.Infos.Name));", code);
@@ -29,7 +30,8 @@ namespace Quest.Schema.Common.Scripter.Tests
             Assert.Contains("@t_inner(context);", code);
             Assert.Contains("internal static string @t_inner(ScriptContext context)", code);
             Assert.Contains("PathExtractor.GetValueFromAction(context, Constants.NameQ)", code);
-            var names = context.Constants.Single(x => x.Key == "NameQ").Value;
+            Assert.Contains("TokenVariable.WriteValue(context, Quest.Schema.Common.Interfaces.Actions.Contents.Comment.CommentTypes.None);", code);
+            var names = Assert.Single(context.Constants, x => x.Key.StartsWith("NameQ")).Value;
             Assert.Equal("new NameInfo[]{new NameInfo(Quest.Schema.Common.Scripter.Engine.ValueExtractors.PathNames.Name, true)}", ScripterHelper.GetConstantInitCSharp(names));
         }
 
@@ -60,7 +62,8 @@ namespace Quest.Schema.Common.Scripter.Tests
         [Fact]
         public void RefusesUnknownConstantType()
         {
-            Assert.Throws<ApplicationException>(() => ScripterHelper.GetConstantInitCSharp(1.5));
+            var error = Assert.Throws<ApplicationException>(() => ScripterHelper.GetConstantInitCSharp(new List<int>()));
+            Assert.Equal("Unknown C# constant type System.Collections.Generic.List<System.Int32> detected", error.Message);
         }
 
         [Fact]

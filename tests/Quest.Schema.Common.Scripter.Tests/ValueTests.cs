@@ -17,6 +17,7 @@ namespace Quest.Schema.Common.Scripter.Tests
         [InlineData("{prop::Data}", "0xAB01")]
         [InlineData("{path::name}", "people")]
         [InlineData("{path::[owner].[name]}", "[dbo].[people]")]
+        [InlineData("{path::[name]}", "[a]]b]", "dbo.a]b")]
         [InlineData("{path::type}/{path::subtype}", "16384/16385", "dbo.#people")]
         [InlineData("{path::level}", "3", "dbo.people.id")]
         [InlineData("{path::owner.skip.name}|{path::owner.empty.name}", "dbo.id|dbo..id", "dbo.people.id")]

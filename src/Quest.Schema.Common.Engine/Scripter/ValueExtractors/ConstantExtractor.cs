@@ -62,7 +62,7 @@ namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
                 return String.Format("'{0}'", (char)m_value);
 
             if (type.IsEnum)
-                return String.Format("{0}.{1}", type.FullName, m_value);
+                return String.Format("{0}.{1}", ReflectionHelper.GetTypeFullCodeName(type), m_value);
 
             if (type == typeof(SearchLevel<string>))
                 return context.GetConstant(m_value, m_name);
