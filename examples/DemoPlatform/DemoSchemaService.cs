@@ -4,7 +4,7 @@ using Quest.Shared.Data;
 namespace DemoPlatform
 {
     /// <summary>
-    /// Schema service of the demo platform: quotes names with [ and ]
+    /// Schema service of the demo platform, the example's own stand-in for a real platform module: quotes names with [ and ]
     /// </summary>
     sealed class DemoSchemaService : SchemaService
     {

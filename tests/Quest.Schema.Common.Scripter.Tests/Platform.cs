@@ -27,12 +27,10 @@ namespace Quest.Schema.Common.Scripter.Tests
         static readonly Dictionary<string, PropertyInfo> ms_infos = ms_properties.ToDictionary(x => x, x => new PropertyInfo(x), StringComparer.OrdinalIgnoreCase);
 
         public ITemplateTextExtractor Extractor;
-        public CompiledTemplateExtractor Compiled;
 
         public static PropertyInfo Property(string name) { return ms_infos[name]; }
 
         public override ITemplateTextExtractor GetExtractor(Divisor divisor) { return Extractor; }
-        public override CompiledTemplateExtractor GetCompiledExtractor(Divisor divisor) { return Compiled; }
         public override Message GenerateRuntimeError(Exception exception) { return new Message(exception.Message); }
         public override string GetActionTemplateName(IModelAction action) { return ((TestAction)action).Template; }
         public override bool TryGetObjProperty(string propertyName, out PropertyInfo property) { return ms_infos.TryGetValue(propertyName, out property); }

@@ -22,8 +22,10 @@ namespace Quest.Shared.Resources
         {
             if (ReferenceEquals(assembly, null))
                 throw new ArgumentNullException("assembly");
+            if (string.IsNullOrEmpty(prefix))
+                throw new ArgumentNullException("prefix");
             m_assembly = assembly;
-            m_prefix = (prefix ?? string.Empty).TrimEnd('.') + ".";
+            m_prefix = prefix + ".";
         }
 
         /// <summary>
