@@ -19,7 +19,7 @@ namespace DemoPlatform
     /// </summary>
     sealed class DemoScripterService : ScripterService
     {
-        public const int OwnerType = 0x1000, TableType = 0x2000, ColumnType = 0x4000, IndexType = 0x8000, Temporary = 1;
+        public const int OwnerType = 0x4000, TableType = 0x8000, ColumnType = 0xC000, IndexType = 0x10000, Temporary = 1;
 
         private static readonly Dictionary<string, PropertyInfo> ms_properties = new Dictionary<string, PropertyInfo>(StringComparer.OrdinalIgnoreCase)
         {
