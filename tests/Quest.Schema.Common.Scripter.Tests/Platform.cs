@@ -112,9 +112,9 @@ namespace Quest.Schema.Common.Scripter.Tests
             return result;
         }
 
-        public static ScriptGenerator Generator(ITemplateTextExtractor extractor, ScripterOptions options = null, StorageCollection storages = null, TestService service = null)
+        public static ScriptGenerator Generator(ITemplateTextExtractor extractor, ScripterOptions options = null, StorageCollection storages = null, TestService service = null, CompiledTemplateExtractor compiled = null)
         {
-            return new ScriptGenerator(extractor, null, new NameEscapeResolver("[", "]"), options, service ?? new TestService(), storages);
+            return new ScriptGenerator(extractor, compiled, new NameEscapeResolver("[", "]"), options, service ?? new TestService(), storages);
         }
 
         // Runs one template over one action.

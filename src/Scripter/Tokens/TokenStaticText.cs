@@ -45,7 +45,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens
       if (context.InlineToken)
         return string.Format("\"{0}\"", m_text);
 
-      return string.Format("context.Write(@\"{0}\");", m_text);
+      return string.Format("context.Write({0});", ScripterHelper.GetConstantInitCSharp(m_text));
     }
 
     #endregion

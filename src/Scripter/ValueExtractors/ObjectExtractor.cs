@@ -99,6 +99,15 @@ namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
 
     public override string GetCSharpCode(CSharpCodeContext context)
     {
+      if (ReferenceEquals(m_value, null) && m_names.Length == 1)
+        switch (m_names[0])
+        {
+          case "Info":
+            return "context.Action.Info";
+          case "Id":
+            return "(context.Action.IsNew ? null : (object)context.Action.Id)";
+        }
+
       var keyName = StringHelper.CombineWithDelimiter("_", m_names);
       var constantName =
         context.GetConstant(m_names,keyName,

@@ -141,6 +141,7 @@ namespace Quest.Schema.Common.Scripter.Engine
                 {
                     builder.AppendLine(@"
 var _context = context.Copy(new ScriptWriterStringBuilder(context.Writer.StartOffset + context.Writer.Length));
+_context.Format.RestoreDefaults();
 var oldContext = context;
 context = _context;
 ");

@@ -45,7 +45,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens
                 return "TokenTemplate.ProcessDynamicTemplate(context);";
             if (ReferenceEquals(context.ParentTemplate, null) || !context.ParentTemplate.Container.IsTemplateLocal(m_name))
                 return String.Format("{0}(context);", m_name);
-            return String.Format("{0}(context);", context.ParentTemplate.GetLocalTemplateCSharpName(m_name));
+            return String.Format("context.Write({0}(context));", context.ParentTemplate.GetLocalTemplateCSharpName(m_name));
         }
     }
 }

@@ -69,11 +69,10 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
     {
       try
       {
-        context.InlineToken = true;
         return
           string.Format(
             "context.Definitions[\"{0}\"] = {1};", m_name,
-            ScriptGenerator.GenerateScriptPartCSharp(context, m_valueTokens));
+            ScriptGenerator.GenerateScriptPartValueCSharp(context, m_valueTokens));
       }
 
       finally

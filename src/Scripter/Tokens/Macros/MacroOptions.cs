@@ -29,6 +29,8 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
     IList<TemplateToken> m_end = NullList<TemplateToken>.Instance;
     IList<TemplateToken> m_delimiter = NullList<TemplateToken>.Instance;
 
+    static int ms_counter;
+
     #endregion
 
     #region Constructors
@@ -133,14 +135,15 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
       var result = new StringBuilder();
 
       {
-        var cnt = -1;
+        var counter = ++ms_counter;
+        result.AppendFormat("int _options_{0} = -1;\r\n", counter);
         foreach (var option in m_options)
         {
-          cnt++;
-          if (cnt == 0)
-            result.Append(ScriptGenerator.GenerateScriptPartCSharp(context, m_begin));
-          else
-            result.Append(ScriptGenerator.GenerateScriptPartCSharp(context, m_delimiter));
+          result.AppendFormat("if ({0}) {{ if (++_options_{1} == 0) {{", option.GetTestCSharpCode(context), counter);
+          result.Append(ScriptGenerator.GenerateScriptPartCSharp(context, m_begin));
+          result.Append("} else {");
+          result.Append(ScriptGenerator.GenerateScriptPartCSharp(context, m_delimiter));
+          result.Append("}");
 
           foreach (var token in m_format)
             if (token is TokenVariable)
@@ -156,9 +159,9 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
             }
             else
               result.Append(token.GetCSharpCode(context));
+          result.AppendLine("}");
         }
-        if (m_options.Count > 0)
-          result.Append(ScriptGenerator.GenerateScriptPartCSharp(context, m_end));
+        result.AppendFormat("if (_options_{0} >= 0) {{{1}}}", counter, ScriptGenerator.GenerateScriptPartCSharp(context, m_end));
       }
 
       return result.ToString();

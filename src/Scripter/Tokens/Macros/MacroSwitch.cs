@@ -102,7 +102,13 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
         {
           if (!isFirst)
             result.Append("else ");
-          result.Append(option.GetCSharpCode(context));
+          result.AppendFormat("if ({0}) {{", option.GetTestCSharpCode(context));
+          foreach (var token in m_format)
+            if (token is TokenVariable && token.GetCSharpCode(context).IndexOf("MacroExtractor.GetValue(context, \"value\")", StringComparison.CurrentCultureIgnoreCase) >= 0)
+              result.Append(option.GetCSharpCode(context));
+            else
+              result.Append(token.GetCSharpCode(context));
+          result.AppendLine("}");
           isFirst = false;
         }
       }

@@ -77,6 +77,14 @@ namespace Quest.Schema.Common.Scripter
             return builder.ToString();
         }
 
+        // C# expression of what GenerateScriptPart returns
+        internal static string GenerateScriptPartValueCSharp(CSharpCodeContext context, IList<TemplateToken> tokens)
+        {
+            return string.Format(
+                "((System.Func<ScriptContext, string>)(context => {{ context.Format.RestoreDefaults(); {0} return context.Writer.Value; }}))(context.Copy(new ScriptWriterStringBuilder(context.Writer.StartOffset + context.Writer.Length), true))",
+                GenerateScriptPartCSharp(context, tokens));
+        }
+
         internal static void ProcessTokens(ScriptContext context, IList<TemplateToken> tokens)
         {
             if (object.ReferenceEquals(tokens, null))

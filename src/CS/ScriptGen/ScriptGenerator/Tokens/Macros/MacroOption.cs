@@ -120,6 +120,15 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
             }
             return builder.ToString();
         }
+
+        internal string GetTestCSharpCode(CSharpCodeContext context)
+        {
+            if (!object.ReferenceEquals(m_default, null) && m_default.Count > 0)
+            {
+                return string.Format("{0} || context.Options.PrintDefaults", m_condition.GetCSharpCode(context));
+            }
+            return m_condition.GetCSharpCode(context);
+        }
         #endregion ITemplateElement Members
 
         #region IMacroItem Members --------------------------------------------

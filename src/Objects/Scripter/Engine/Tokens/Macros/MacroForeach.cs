@@ -309,9 +309,7 @@ try
       result.AppendFormat("int m_loopType_{0} = {1};\r\n", counter,
           (m_loopType == LoopType.All) ? 0 : (m_loopType == LoopType.First) ? 1 : 2);
 
-      var indent = ScriptGenerator.GenerateScriptPartCSharp(context, m_indent);
-      result.AppendLine(indent);
-      result.AppendFormat("context.Format.Indent += {0};\r\n", indent.Length);
+      result.AppendFormat("context.Format.Indent += {0};\r\n", ScriptGenerator.GenerateScriptPartValueCSharp(context, m_indent));
 
       result.AppendFormat("ScriptContext _lastContext_{0} = null;\r\n", counter);
 
@@ -319,11 +317,30 @@ try
         "MacroForeach.IteratorBase m_iterator_{0} = MacroForeach.GetIterator(\"{1}\", \"{2}\", context.Service);\r\n",
           counter, ms_iterator, ms_iteratorParams);
 
+      result.AppendFormat("System.Func<ScriptContext, bool> _test_{0} = context => {1};\r\n", counter, m_comparer.GetCSharpCode(context));
+      result.AppendFormat("System.Action<ScriptContext> _processItem_{0} = context =>\r\n{{\r\n", counter);
+      result.AppendFormat("var _position1_{0} = context.Writer.Position;\r\n", counter);
+      result.AppendLine(ScriptGenerator.GenerateScriptPartCSharp(context, m_body));
+      result.AppendFormat("var _position2_{0} = context.Writer.Position;\r\n", counter);
+
+      result.AppendFormat(@"
+      if (m_iterator_{0}.AllowLocation && _position2_{0} > _position1_{0})
+      {{
+        context.SaveLocation(context.Action, new ScriptLocation(_position1_{0}, _position2_{0} - _position1_{0}));
+      }}
+}};
+", counter);
+
       result.AppendFormat("foreach(var _context_{0} in m_iterator_{0}.GetEnumerator(context))\r\n", counter);
 
       result.AppendLine("{");
 
       result.AppendFormat(@"
+            if (!_test_{0}(_context_{0}))
+            {{
+              continue;
+            }}
+
             _itemIndex_{0}++;
 
             if (m_loopType_{0} == 2)
@@ -343,16 +360,7 @@ try
       result.AppendLine("{");
       result.AppendLine(ScriptGenerator.GenerateScriptPartCSharp(context, m_delimiter));
       result.AppendLine("}");
-      result.AppendFormat("var _position1_{0} = context.Writer.Position;\r\n", counter);
-      result.AppendLine(ScriptGenerator.GenerateScriptPartCSharp(context, m_body));
-      result.AppendFormat("var _position2_{0} = context.Writer.Position;\r\n", counter);
-
-      result.AppendFormat(@"
-      if (m_iterator_{0}.AllowLocation && _position2_{0} > _position1_{0})
-      {{
-        context.SaveLocation(context.Action, new ScriptLocation(_position1_{0}, _position2_{0} - _position1_{0}));
-      }}
-", counter);
+      result.AppendFormat("_processItem_{0}(_context_{0});\r\n", counter);
 
       result.AppendFormat(@"
             if (m_loopType_{0} == 1)
@@ -361,7 +369,16 @@ try
             }}
 ", counter);
       result.AppendLine("}");
+      result.AppendFormat(@"
+      if (_itemIndex_{0} >= 0)
+      {{
+        if (m_loopType_{0} == 2)
+        {{
+", counter);
+      result.AppendLine(ScriptGenerator.GenerateScriptPartCSharp(context, m_begin));
+      result.AppendFormat("_processItem_{0}(_lastContext_{0});\r\n}}\r\n", counter);
       result.AppendLine(ScriptGenerator.GenerateScriptPartCSharp(context, m_end));
+      result.AppendLine("}");
 
       result.Append(@"
       }

@@ -106,7 +106,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
             result.AppendFormat("context.Format.Print = {0};", item.Value.ToString().ToLower());
             break;
           case PragmaTypes.Indent:
-            result.AppendFormat("context.Format.Indent = {0};", (string)item.Value);
+            result.AppendFormat("context.Format.Indent = {0};", ScripterHelper.GetConstantInitCSharp(item.Value));
             break;
           case PragmaTypes.RawData:
             result.AppendFormat("context.Format.RawData = {0};", item.Value.ToString().ToLower());

@@ -39,7 +39,7 @@ namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
 
         public override string GetCSharpCode(CSharpCodeContext context)
         {
-            return string.Format("context.Definitions[\"{0}\"]", m_name);
+            return string.Format("(context.Definitions.ContainsKey(\"{0}\") ? context.Definitions[\"{0}\"] : null)", m_name);
         }
     }
 }

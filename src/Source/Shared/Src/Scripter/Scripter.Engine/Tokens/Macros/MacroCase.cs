@@ -70,6 +70,11 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
             return builder.ToString();
         }
 
+        internal string GetTestCSharpCode(CSharpCodeContext context)
+        {
+            return m_condition.GetCSharpCode(context);
+        }
+
         public bool ValueExists(string name)
         {
             switch (name.ToLowerInvariant())
