@@ -80,6 +80,10 @@ namespace Quest.Schema.Common.Scripter
         // C# expression of what GenerateScriptPart returns
         internal static string GenerateScriptPartValueCSharp(CSharpCodeContext context, IList<TemplateToken> tokens)
         {
+            if (object.ReferenceEquals(tokens, null) || tokens.Count == 0)
+            {
+                return "string.Empty";
+            }
             return string.Format(
                 "((System.Func<ScriptContext, string>)(context => {{ context.Format.RestoreDefaults(); {0} return context.Writer.Value; }}))(context.Copy(new ScriptWriterStringBuilder(context.Writer.StartOffset + context.Writer.Length), true))",
                 GenerateScriptPartCSharp(context, tokens));
