@@ -43,7 +43,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens
     public override string GetCSharpCode(CSharpCodeContext context)
     {
       if (context.InlineToken)
-        return string.Format("\"{0}\"", m_text);
+        return ScripterHelper.GetConstantInitCSharp(m_text);
 
       return string.Format("context.Write({0});", ScripterHelper.GetConstantInitCSharp(m_text));
     }

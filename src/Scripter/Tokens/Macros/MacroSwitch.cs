@@ -22,7 +22,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
     #region Fields
 
     readonly IList<MacroCase> m_options;
-    readonly IList<TemplateToken> m_format = NullList<TemplateToken>.Instance;
+    readonly IList<TemplateToken> m_format;
 
     #endregion
 

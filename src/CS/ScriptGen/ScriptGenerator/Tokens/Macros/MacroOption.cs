@@ -137,6 +137,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
         {
             switch (name.ToLowerInvariant())
             {
+                case "has_name":
                 case "name":
                 case "value":
                     return true;
