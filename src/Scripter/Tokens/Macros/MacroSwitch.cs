@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 
 using Quest.Schema.Common.Scripter.Engine.Parsers;
 using Quest.Schema.Common.Scripter.Interfaces;
-using Quest.Shared.Collections;
 
 namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
 {
