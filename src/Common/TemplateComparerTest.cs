@@ -1,3 +1,0 @@
-namespace Quest.Schema.Common.Scripter.Engine
-{
-}
