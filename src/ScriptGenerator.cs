@@ -26,7 +26,7 @@ namespace Quest.Schema.Common.Scripter
         private readonly Quest.Shared.Data.NameEscapeResolver m_nameResolver;
         private readonly ScripterService m_service;
         private readonly StorageCollection m_storages;
-        private readonly CompiledTemplateExtractor m_compliledExtractor;
+        private readonly CompiledTemplateExtractor m_compiledExtractor;
         #endregion Fields
 
         #region Constructors --------------------------------------------------
@@ -115,7 +115,7 @@ namespace Quest.Schema.Common.Scripter
             m_storages = storages ?? new StorageCollection(StorageInfos.Dictionary);
             //
             m_container = new TemplateContainerGlobal(extractor, service);
-            m_compliledExtractor = compiledExtractor ?? new CompiledTemplateExtractor();
+            m_compiledExtractor = compiledExtractor ?? new CompiledTemplateExtractor();
             m_options = options ?? new ScripterOptions();
         }
         #endregion Constructors
@@ -204,7 +204,7 @@ namespace Quest.Schema.Common.Scripter
             {
                 return;
             }
-            ScriptContext context = new ScriptContext(this, m_container, m_compliledExtractor, m_nameResolver,
+            ScriptContext context = new ScriptContext(this, m_container, m_compiledExtractor, m_nameResolver,
                 new ScriptWriterStorage(storage, 0), m_options, Service);
 
             GenerateScript(actions, context);
@@ -268,7 +268,7 @@ namespace Quest.Schema.Common.Scripter
             {
                 return;
             }
-            ScriptContext context = new ScriptContext(this, m_container, m_compliledExtractor, m_nameResolver,
+            ScriptContext context = new ScriptContext(this, m_container, m_compiledExtractor, m_nameResolver,
                 new ScriptWriterStringBuilder(storage, 0), m_options, Service);
 
             GenerateScript(actions, context);

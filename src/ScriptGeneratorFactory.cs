@@ -15,9 +15,9 @@ namespace Quest.Schema.Common.Scripter
         public static ScriptGenerator Create(Divisor divisor, Engine.TemplateExtractors.ITemplateTextExtractor customExtractor, Quest.Schema.Common.Interfaces.Scripter.ScripterOptions options, StorageCollection storages)
         {
             var service = GlobalServices.Get<ScripterService>(divisor.Platform);
-            var compliledExtractor = service.GetCompiledExtractor(divisor);
+            var compiledExtractor = service.GetCompiledExtractor(divisor);
             Quest.Shared.Data.NameEscapeResolver nameResolver = GlobalServices.Get<Quest.Schema.Common.Interfaces.SchemaService>(divisor.Platform).GetNameEscapeResolver(divisor);
-            return new ScriptGenerator(customExtractor ?? service.GetExtractor(divisor), compliledExtractor, nameResolver, options, service, storages);
+            return new ScriptGenerator(customExtractor ?? service.GetExtractor(divisor), compiledExtractor, nameResolver, options, service, storages);
         }
 
         public static Quest.Schema.Common.Interfaces.Scripter.ScripterOptions Convert(this Quest.Schema.Common.Interfaces.Options.OptionsStorage options)

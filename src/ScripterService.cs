@@ -46,12 +46,12 @@ namespace Quest.Schema.Common.Scripter {
                 yield break;
             }
 
-            foreach (var extesionInfo in type.ExtensionInfos) {
-                foreach (var kind in extesionInfo.Extensions) {
+            foreach (var extensionInfo in type.ExtensionInfos) {
+                foreach (var kind in extensionInfo.Extensions) {
                     if (kind == 0) {
                         continue;
                     }
-                    yield return extesionInfo.GetName(kind);
+                    yield return extensionInfo.GetName(kind);
                 }
             }
         }

@@ -10,7 +10,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Parsers
   {
     #region Constant Fields
 
-    static readonly Regex m_paramParser =
+    static readonly Regex ms_paramParser =
       new Regex(@"(?<Name>\w+)\s*?=\s*?""(?<Value>[^""]*)""",
                 RegexOptions.Compiled | RegexOptions.Singleline);
 
@@ -22,7 +22,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Parsers
     {
       var result = new Dictionary<string, string>();
 
-      foreach (Match item in m_paramParser.Matches(text))
+      foreach (Match item in ms_paramParser.Matches(text))
       {
         var name = item.Groups["Name"].Value.ToLowerInvariant();
         var value = item.Groups["Value"].Value;
@@ -36,7 +36,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Parsers
     {
       var result = new Dictionary<string, List<TemplateToken>>();
 
-      foreach (Match item in m_paramParser.Matches(text))
+      foreach (Match item in ms_paramParser.Matches(text))
       {
         var name = item.Groups["Name"].Value.ToLowerInvariant();
         var value = item.Groups["Value"].Value;

@@ -27,10 +27,10 @@ namespace Quest.Schema.Common.Scripter.Engine.TemplateExtractors
 
     public string LoadTemplateText(string name)
     {
-      string xml;
+      string text;
 
-      if (m_extractor.TryReadFileFromRes(Path.ChangeExtension(name, ".tpl"), out xml))
-        return xml;
+      if (m_extractor.TryReadFileFromRes(Path.ChangeExtension(name, ".tpl"), out text))
+        return text;
 
       if (!ReferenceEquals(m_baseExtractor, null))
         return m_baseExtractor.LoadTemplateText(name);

@@ -106,8 +106,8 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
     }
 
     private readonly LoopType m_loopType;
-    private readonly string ms_iterator;
-    private readonly string ms_iteratorParams;
+    private readonly string m_iteratorName;
+    private readonly string m_iteratorParams;
 
     private readonly IList<TemplateToken> m_begin = NullList<TemplateToken>.Instance;
     private readonly IList<TemplateToken> m_body;
@@ -117,7 +117,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
     private readonly TemplateComparer m_comparer;
     private readonly IteratorBase m_iterator;
 
-    private static int _foreachCounter = 0;
+    private static int ms_foreachCounter = 0;
 
     public static IteratorBase GetIterator(string iterator, string iteratorParameters, ScripterService service)
     {
@@ -154,14 +154,14 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
       }
 
       var match = ms_splitter.Match(text);
-      ms_iterator = match.Groups["Iterator"].Value;
-      ms_iteratorParams = match.Groups["IteratorParams"].Value.Trim();
+      m_iteratorName = match.Groups["Iterator"].Value;
+      m_iteratorParams = match.Groups["IteratorParams"].Value.Trim();
 
       var condition = match.Groups["Condition"].Value.Trim();
       var parameters = match.Groups["Params"].Value.Trim();
       var body = match.Groups["Body"].Value;
 
-      m_iterator = GetIterator(ms_iterator, ms_iteratorParams, service);
+      m_iterator = GetIterator(m_iteratorName, m_iteratorParams, service);
 
       if (!string.IsNullOrEmpty(condition))
       {
@@ -242,7 +242,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
               ScriptGenerator.WriteScriptPart(context, m_delimiter);
             }
 
-            processItem(subContext);
+            ProcessItem(subContext);
 
             if (m_loopType == LoopType.First)
             {
@@ -257,7 +257,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
           if (m_loopType == LoopType.Last)
           {
             ScriptGenerator.WriteScriptPart(context, m_begin);
-            processItem(lastContext);
+            ProcessItem(lastContext);
           }
 
           //Запись конца
@@ -270,7 +270,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
       }
     }
 
-    private void processItem(ScriptContext context)
+    private void ProcessItem(ScriptContext context)
     {
       var position1 = context.Writer.Position;
       {
@@ -290,8 +290,8 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
 
     public override string GetCSharpCode(CSharpCodeContext context)
     {
-      _foreachCounter++;
-      var counter = _foreachCounter;
+      ms_foreachCounter++;
+      var counter = ms_foreachCounter;
 
       var result = new StringBuilder();
 
@@ -315,7 +315,7 @@ try
 
       result.AppendFormat(
         "MacroForeach.IteratorBase m_iterator_{0} = MacroForeach.GetIterator(\"{1}\", \"{2}\", context.Service);\r\n",
-          counter, ms_iterator, ms_iteratorParams);
+          counter, m_iteratorName, m_iteratorParams);
 
       result.AppendFormat("System.Func<ScriptContext, bool> _test_{0} = context => {1};\r\n", counter, m_comparer.GetCSharpCode(context));
       result.AppendFormat("System.Action<ScriptContext> _processItem_{0} = context =>\r\n{{\r\n", counter);

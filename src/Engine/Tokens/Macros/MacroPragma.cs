@@ -19,7 +19,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
 
     private readonly List<KeyValuePair<PragmaTypes, object>> m_values;
 
-    private static bool parseBool(string value)
+    private static bool ParseBool(string value)
     {
       switch (value.ToLowerInvariant())
       {
@@ -36,7 +36,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
       }
     }
 
-    private static string parseString(string value)
+    private static string ParseString(string value)
     {
       return value.Replace(@"\n", Environment.NewLine).Replace(@"\t", "\t");
     }
@@ -55,13 +55,13 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
         switch (param.Key)
         {
           case "rawdata":
-            m_values.Add(new KeyValuePair<PragmaTypes, object>(PragmaTypes.RawData, parseBool(param.Value)));
+            m_values.Add(new KeyValuePair<PragmaTypes, object>(PragmaTypes.RawData, ParseBool(param.Value)));
             break;
           case "print":
-            m_values.Add(new KeyValuePair<PragmaTypes, object>(PragmaTypes.Print, parseBool(param.Value)));
+            m_values.Add(new KeyValuePair<PragmaTypes, object>(PragmaTypes.Print, ParseBool(param.Value)));
             break;
           case "indent":
-            m_values.Add(new KeyValuePair<PragmaTypes, object>(PragmaTypes.Indent, parseString(param.Value)));
+            m_values.Add(new KeyValuePair<PragmaTypes, object>(PragmaTypes.Indent, ParseString(param.Value)));
             break;
           case "indentshiftfactor":
             m_values.Add(new KeyValuePair<PragmaTypes, object>(PragmaTypes.IndentShift, int.Parse(param.Value, NumberStyles.AllowLeadingSign)));
