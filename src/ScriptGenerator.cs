@@ -69,7 +69,7 @@ namespace Quest.Schema.Common.Scripter
             {
                 return string.Empty;
             }
-            System.Text.StringBuilder builder = new System.Text.StringBuilder();
+            StringBuilder builder = new StringBuilder();
             foreach (var token in tokens)
             {
                 builder.Append(token.GetCSharpCode(context));

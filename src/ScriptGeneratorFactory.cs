@@ -9,7 +9,7 @@ namespace Quest.Schema.Common.Scripter
     {
         public static ScriptGenerator Create(Divisor divisor, Quest.Schema.Common.Interfaces.Scripter.ScripterOptions options, StorageCollection storages)
         {
-            return Create(divisor, (Engine.TemplateExtractors.ITemplateTextExtractor)null, options, storages);
+            return Create(divisor, null, options, storages);
         }
 
         public static ScriptGenerator Create(Divisor divisor, Engine.TemplateExtractors.ITemplateTextExtractor customExtractor, Quest.Schema.Common.Interfaces.Scripter.ScripterOptions options, StorageCollection storages)

@@ -31,7 +31,7 @@ using Quest.Schema.Common.Scripter.Interfaces;
                     
                     sb.Length = 0;
 
-                    name = row.Substring(2).Trim().ToLowerInvariant();
+                    name = row.Substring(c_templateStart.Length).Trim().ToLowerInvariant();
 
                     if (name == String.Empty)
                         throw new Exception ("Invalid template format");

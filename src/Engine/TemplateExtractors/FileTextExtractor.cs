@@ -33,7 +33,7 @@ namespace Quest.Schema.Common.Scripter.Engine.TemplateExtractors {
 
         public string LoadTemplateText(string name) {
 
-            string fileName = Path.Combine(m_folder, name + ".tpl");
+            string fileName = Path.Combine(m_folder, name + ScripterHelper.TemplateExtension);
 
             string text;
             if (File.Exists(fileName)) {
@@ -62,7 +62,7 @@ namespace Quest.Schema.Common.Scripter.Engine.TemplateExtractors {
         public IEnumerable<string> GetAllTemplates(bool includeBaseExtractor) {
             Dictionary<string, bool> overrideDictionary = new Dictionary<string, bool>();
 
-            string[] files = Directory.GetFiles(m_folder, "*.tpl");
+            string[] files = Directory.GetFiles(m_folder, "*" + ScripterHelper.TemplateExtension);
 
             foreach (var file in files) {
                 var name = Path.GetFileNameWithoutExtension(file);

@@ -29,7 +29,7 @@ namespace Quest.Schema.Common.Scripter.Engine.TemplateExtractors
     {
       string text;
 
-      if (m_extractor.TryReadFileFromRes(Path.ChangeExtension(name, ".tpl"), out text))
+      if (m_extractor.TryReadFileFromRes(Path.ChangeExtension(name, ScripterHelper.TemplateExtension), out text))
         return text;
 
       if (!ReferenceEquals(m_baseExtractor, null))

@@ -10,7 +10,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens
 
         public static void ProcessTemplate(ScriptContext context, string name)
         {
-            if (name == "?")
+            if (name == ScripterHelper.DynamicTemplate)
                 name = context.Service.GetActionTemplateName(context.Action);
 
             Action<ScriptContext> generateScriptAction = context.GetGenerateScriptAction(name);
@@ -35,13 +35,12 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens
 
         public override void Process(ScriptContext context)
         {
-            string name = m_name;
-            ProcessTemplate(context, name);
+            ProcessTemplate(context, m_name);
         }
 
         public override string GetCSharpCode(CSharpCodeContext context)
         {
-            if (m_name == "?")
+            if (m_name == ScripterHelper.DynamicTemplate)
                 return "TokenTemplate.ProcessDynamicTemplate(context);";
             if (ReferenceEquals(context.ParentTemplate, null) || !context.ParentTemplate.Container.IsTemplateLocal(m_name))
                 return String.Format("{0}(context);", m_name);

@@ -72,7 +72,6 @@ namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
     public override object GetValue(ScriptContext context)
     {
       object value;
-      string[] names;
 
       if (!ReferenceEquals(m_value, null))
         value = m_value.GetValue(context);
@@ -92,9 +91,7 @@ namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
           }
       }
 
-      names = m_names;
-
-      return GetValue(value, names);
+      return GetValue(value, m_names);
     }
 
     public override string GetCSharpCode(CSharpCodeContext context)

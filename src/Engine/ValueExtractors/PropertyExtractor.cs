@@ -60,16 +60,12 @@ namespace Quest.Schema.Common.Scripter.Engine.ValueExtractors
 
     public override object GetValue(ScriptContext context)
     {
-      var property = m_property;
-
-      return GetValue(context, property);
+      return GetValue(context, m_property);
     }
 
     public override string GetCSharpCode(CSharpCodeContext context)
     {
-      string propName = m_property.Name;
-
-      return string.Format("PropertyExtractor.GetValue(context, ObjProperty.Infos.{0})", propName);
+      return string.Format("PropertyExtractor.GetValue(context, ObjProperty.Infos.{0})", m_property.Name);
     }
 
     #endregion

@@ -112,7 +112,7 @@ namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros
             result.AppendFormat("context.Format.RawData = {0};", item.Value.ToString().ToLower());
             break;
           case PragmaTypes.IndentShift:
-            result.AppendFormat("context.Format.IndentShiftFactor += {0};", (int)item.Value);
+            result.AppendFormat("context.Format.IndentShiftFactor += {0};", item.Value);
             break;
         }
       }
