@@ -81,14 +81,6 @@ namespace Quest.Schema.Common.Scripter.Engine
 
         public bool Equals(NameInfo other)
         {
-            if (ReferenceEquals(null, other))
-            {
-                return false;
-            }
-            if (ReferenceEquals(this, other))
-            {
-                return true;
-            }
             return other.m_quoted.Equals(m_quoted) && Equals(other.m_name, m_name);
         }
 
@@ -97,10 +89,6 @@ namespace Quest.Schema.Common.Scripter.Engine
             if (ReferenceEquals(null, obj))
             {
                 return false;
-            }
-            if (ReferenceEquals(this, obj))
-            {
-                return true;
             }
             if (obj.GetType() != typeof(NameInfo))
             {
