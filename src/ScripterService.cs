@@ -12,7 +12,6 @@ using Quest.Schema.Common.Scripter.Engine.TemplateExtractors;
 using Quest.Schema.Common.Scripter.Engine.ValueExtractors;
 using Quest.Shared.Memorizing;
 
-// ReSharper disable once CheckNamespace
 namespace Quest.Schema.Common.Scripter {
 
     /// <summary>
@@ -57,7 +56,7 @@ namespace Quest.Schema.Common.Scripter {
         }
 
         /// <summary>
-        /// Rerturn extractor based on file system (folders) cotaining template files (files ending with '.tpl')
+        /// Returns an extractor based on file system (folders) containing template files (files ending with '.tpl')
         /// </summary>
         /// <param name="divisor">divisor to create extractor for</param>
         /// <param name="startPath">path to the folder corresponding to the base divisor</param>
@@ -116,7 +115,7 @@ namespace Quest.Schema.Common.Scripter {
         public abstract string GetActionTemplateName(IModelAction action);
 
         /// <summary>
-        /// Resolve propertont info by the property name
+        /// Resolve property info by the property name
         /// </summary>
         /// <param name="propertyName">property name to resolve</param>
         /// <param name="property">resolved property info or null if not found</param>

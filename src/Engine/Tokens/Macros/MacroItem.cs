@@ -2,7 +2,7 @@ using Quest.Schema.Common.Scripter.Interfaces;
 
 namespace Quest.Schema.Common.Scripter.Engine.Tokens.Macros {
     /// <summary>
-    /// Interface for additional macro extentions
+    /// Interface for additional macro extensions
     /// </summary>
     // ReSharper disable once InconsistentNaming
     internal abstract class MacroItem: IMacroItem, IMacroToken {
